@@ -27,7 +27,7 @@ namespace Vault
                 byte[] src = new byte[100000];
                 rnd.NextBytes(src);
                 byte[] enc = VaultCrypto.Encrypt("P@ssw0rd-中文-2026", src);
-                byte[] dec = VaultCrypto.Decrypt("", enc);
+                byte[] dec = VaultCrypto.Decrypt("P@ssw0rd-中文-2026", enc);
                 ok("AES 加解密往返", BytesEqual(src, dec), "长度 " + src.Length);
                 ok("密文与明文不同", !BytesEqual(src, enc), "");
                 bool wrongRejected = false;
