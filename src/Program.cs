@@ -43,8 +43,9 @@ namespace Vault
 
                 try
                 {
+                    App.Options = opt;
                     var app = new App();
-                    app.Run();
+                    return app.Run();
                 }
                 catch (Exception ex)
                 {
