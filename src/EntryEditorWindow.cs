@@ -264,7 +264,8 @@ namespace Vault
             Entry e = _existing ?? new Entry();
             if (_existing != null && e.Password != _pw.Password) e.PasswordChangedAt = DateTime.Now;
             e.Company = company;
-            e.Title = _name.Text.Trim();
+            // As the parser does: with no name given, the account stands as the title.
+            e.Title = _name.Text.Trim().Length > 0 ? _name.Text.Trim() : account;
             e.Username = account;
             e.Password = _pw.Password;
             e.Url = url.Length > 0 ? url : DefaultUrl(company);
