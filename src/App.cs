@@ -18,7 +18,7 @@ namespace Vault
     public class App : Application
     {
         public static App A { get; private set; }
-        /// <summary>Handed on by Program.Main; parsed from the start arguments when missing.</summary>
+        /// <summary>The switches that Program.Main parsed; it sets them before the app runs.</summary>
         public static BootOptions Options;
         public VaultDocument Doc;
         public VaultStore Store;
@@ -31,7 +31,6 @@ namespace Vault
         {
             base.OnStartup(e);
             A = this;
-            if (Options == null) Options = BootOptions.Parse(e.Args);
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
             L.Set(BootOptions.LoadSavedLanguage());
             Theme.Load();

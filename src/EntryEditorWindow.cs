@@ -257,6 +257,7 @@ namespace Vault
         {
             string account = _account.Text.Trim();
             if (account.Length == 0) { ShowError(_error, L.T("ed_err_acc")); return; }
+            string name = _name.Text.Trim();
             string url = _url.Text.Trim();
             if (url.Length > 0 && !UrlHelper.IsValid(url)) { ShowError(_error, L.T("ed_err_url")); return; }
 
@@ -265,7 +266,7 @@ namespace Vault
             if (_existing != null && e.Password != _pw.Password) e.PasswordChangedAt = DateTime.Now;
             e.Company = company;
             // As the parser does: with no name given, the account stands as the title.
-            e.Title = _name.Text.Trim().Length > 0 ? _name.Text.Trim() : account;
+            e.Title = name.Length > 0 ? name : account;
             e.Username = account;
             e.Password = _pw.Password;
             e.Url = url.Length > 0 ? url : DefaultUrl(company);

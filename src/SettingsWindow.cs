@@ -177,11 +177,8 @@ namespace Vault
             try
             {
                 var store = new VaultStore(dir);
-                foreach (FileInfo f in old.ListBackups())
-                {
-                    Directory.CreateDirectory(store.BackupDir);
-                    f.CopyTo(Path.Combine(store.BackupDir, f.Name), true);
-                }
+                Directory.CreateDirectory(store.BackupDir);
+                foreach (FileInfo f in old.ListBackups()) f.CopyTo(Path.Combine(store.BackupDir, f.Name), true);
                 store.Save(_doc, App.A.MasterPassword);
                 BootOptions.SaveDataDir(dir);
                 App.A.Store = store;
