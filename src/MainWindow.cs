@@ -2776,6 +2776,9 @@ namespace Vault
             {
                 errors++;
                 sb.AppendLine(ex.ToString());
+                // A failed run removes its test entries too, so they are not left in the vault.
+                foreach (var e in added) _doc.Entries.Remove(e);
+                _app.SaveQuiet();
             }
             return "errors=" + errors + Environment.NewLine + sb;
         }

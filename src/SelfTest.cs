@@ -37,7 +37,7 @@ namespace Vault
                 byte[] tampered = (byte[])enc.Clone();
                 tampered[tampered.Length / 2] ^= 0x5A;
                 bool tamperRejected = false;
-                try { VaultCrypto.Decrypt("", tampered); }
+                try { VaultCrypto.Decrypt("P@ssw0rd-中文-2026", tampered); }
                 catch (Exception) { tamperRejected = true; }
                 ok("篡改文件被拒绝", tamperRejected, "");
 

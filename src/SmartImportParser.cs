@@ -401,6 +401,9 @@ namespace Vault
                     bool isCompanyKey = key.IndexOf("公司", StringComparison.Ordinal) >= 0
                                      || key.IndexOf("平台", StringComparison.Ordinal) >= 0
                                      || key.IndexOf("类型", StringComparison.Ordinal) >= 0
+                                     || key.IndexOf("网站", StringComparison.Ordinal) >= 0
+                                     || key.IndexOf("所属", StringComparison.Ordinal) >= 0
+                                     || key.IndexOf("site", StringComparison.Ordinal) >= 0
                                      || key.IndexOf("company", StringComparison.Ordinal) >= 0
                                      || key.IndexOf("platform", StringComparison.Ordinal) >= 0
                                      || key.IndexOf("service", StringComparison.Ordinal) >= 0;
@@ -410,7 +413,8 @@ namespace Vault
                                      || key.IndexOf("备用", StringComparison.Ordinal) >= 0
                                      || key.IndexOf("密保", StringComparison.Ordinal) >= 0
                                      || key.IndexOf("绑定邮箱", StringComparison.Ordinal) >= 0
-                                     || key.IndexOf("recovery", StringComparison.Ordinal) >= 0;
+                                     || key.IndexOf("recovery", StringComparison.Ordinal) >= 0
+                                     || key.IndexOf("backup", StringComparison.Ordinal) >= 0;
                     // "pass" is matched as a substring, so "passcode" and "password" both count.
                     // The recovery exclusion keeps a label like "recovery pass" out of the
                     // password.
@@ -432,6 +436,8 @@ namespace Vault
                                       || key.IndexOf("帐号", StringComparison.Ordinal) >= 0
                                       || key.IndexOf("邮箱", StringComparison.Ordinal) >= 0
                                       || key.IndexOf("账户", StringComparison.Ordinal) >= 0
+                                      || key.IndexOf("用户名", StringComparison.Ordinal) >= 0
+                                      || key.IndexOf("登录名", StringComparison.Ordinal) >= 0
                                       || key.IndexOf("email", StringComparison.Ordinal) >= 0
                                       || key.IndexOf("mail", StringComparison.Ordinal) >= 0
                                       || key.IndexOf("account", StringComparison.Ordinal) >= 0
@@ -469,6 +475,7 @@ namespace Vault
                     else if (isAccountKey)       cur.Username = val;
                     else if (key.IndexOf("网址", StringComparison.Ordinal) >= 0
                           || key.IndexOf("链接", StringComparison.Ordinal) >= 0
+                          || key.IndexOf("登录地址", StringComparison.Ordinal) >= 0
                           || key.IndexOf("url", StringComparison.Ordinal) >= 0
                           || key.IndexOf("link", StringComparison.Ordinal) >= 0)  cur.Url = val;
                     else if (key.IndexOf("电话", StringComparison.Ordinal) >= 0

@@ -27,8 +27,7 @@ namespace Vault
     public static class VaultCrypto
     {
         /// <summary>
-        /// Every envelope this class writes carries this count, the one VaultStore.Save uses for a
-        /// new password, so a cached key always matches the count written beside it.
+        /// The count VaultStore.Save uses for a new password and Encrypt for every envelope.
         /// </summary>
         public const int Iterations = 240000;
         const int SaltSize = 16, IvSize = 16, MacSize = 32;
@@ -48,13 +47,13 @@ namespace Vault
                 return kdf.GetBytes(32);
         }
 
-        public static byte[] EncryptWithKey(byte[] key, byte[] salt, byte[] plain)
+        public static byte[] EncryptWithKey(byte[] key, byte[] salt, int iterations, byte[] plain)
         {
             using (var ms = new MemoryStream())
             {
                 ms.Write(Magic, 0, Magic.Length);
                 ms.WriteByte(1);
-                ms.Write(BitConverter.GetBytes(Iterations), 0, 4);
+                ms.Write(BitConverter.GetBytes(iterations), 0, 4);
                 ms.Write(salt, 0, SaltSize);
                 using (Aes aes = NewAes(key))
                 {
@@ -114,7 +113,7 @@ namespace Vault
         public static byte[] Encrypt(string password, byte[] data)
         {
             byte[] salt = NewSalt();
-            return EncryptWithKey(DeriveKey(password, salt, Iterations), salt, data);
+            return EncryptWithKey(DeriveKey(password, salt, Iterations), salt, Iterations, data);
         }
 
         public static byte[] Decrypt(string password, byte[] envelope)

@@ -2,8 +2,8 @@
  * Keeps the encrypted vault file, its backups and a plain hint file in one directory, and builds
  * WPF theme brushes. Load derives a key from the password and the salt and iteration count stored
  * in the file, decrypts, deserializes the XML, fills missing fields and upgrades documents older
- * than version 2. Load and Save share a cached key, salt and password, so a Save with the same
- * password skips key derivation. Save serializes and encrypts first, then copies the old file into
+ * than version 2. Load and Save share a cached key, salt, iteration count and password, so a Save
+ * with the same password skips key derivation. Save serializes and encrypts first, then copies the old file into
  * backups, writes a temporary file and swaps it in, and writes the hint last. Theme.Load must run
  * before Company or CompanyTint, because only it fills their brush tables.
  */
@@ -32,6 +32,7 @@ namespace Vault {
         // ---- 会话内密钥缓存：解锁后保存信封用，免重复跑 PBKDF2（解密成功才会缓存）----
         private byte[] _cachedKey;
         private byte[] _cachedSalt;
+        private int _cachedIters;
         private string _cachedPassword;
 
         /// <summary>
@@ -46,7 +47,7 @@ namespace Vault {
             byte[] key   = VaultCrypto.DeriveKey(password, salt, iters);
             byte[] plain = VaultCrypto.DecryptWithKey(key, envelope);
             // 走到这里 = 认证通过（口令正确），缓存密钥供后续保存免重算
-            _cachedKey = key; _cachedSalt = salt; _cachedPassword = password;
+            _cachedKey = key; _cachedSalt = salt; _cachedIters = iters; _cachedPassword = password;
 
             XmlSerializer ser = new XmlSerializer(typeof(VaultDocument));
             VaultDocument doc;
@@ -108,14 +109,14 @@ namespace Vault {
             // 口令变了 -> 另起一轮 PBKDF2（慢一次），并刷新缓存
             byte[] envelope;
             if (_cachedKey != null && _cachedSalt != null && string.Equals(_cachedPassword, password, StringComparison.Ordinal)) {
-                envelope = VaultCrypto.EncryptWithKey(_cachedKey, _cachedSalt, plain);
+                envelope = VaultCrypto.EncryptWithKey(_cachedKey, _cachedSalt, _cachedIters, plain);
             } else {
                 byte[] salt = VaultCrypto.NewSalt();
                 // A fresh salt with 240000 iterations is used for every new or changed password,
                 // and the cache then holds that key.
                 byte[] key  = VaultCrypto.DeriveKey(password, salt, 240000);
-                envelope = VaultCrypto.EncryptWithKey(key, salt, plain);
-                _cachedKey = key; _cachedSalt = salt; _cachedPassword = password;
+                envelope = VaultCrypto.EncryptWithKey(key, salt, VaultCrypto.Iterations, plain);
+                _cachedKey = key; _cachedSalt = salt; _cachedIters = VaultCrypto.Iterations; _cachedPassword = password;
             }
 
             // The current file is copied to backups before it is overwritten; BackupExisting

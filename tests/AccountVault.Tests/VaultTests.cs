@@ -52,6 +52,13 @@ namespace AccountVault.Tests
             Assert.Equal("sam@gmail.com", back.Entries[0].Username);
             Assert.Equal("a<>&\"'pw", back.Entries[0].Password);
             Assert.Equal(60, back.Settings.ClipboardClearSeconds);
+
+            // A file written with another iteration count still opens after a save with the same password.
+            var store = new VaultStore(_dir);
+            byte[] salt = VaultCrypto.NewSalt();
+            File.WriteAllBytes(store.VaultPath, VaultCrypto.EncryptWithKey(VaultCrypto.DeriveKey("pw", salt, 1000), salt, 1000, VaultStore.Serialize(back)));
+            store.Save(store.Load("pw"), "pw");
+            Assert.Equal("sam@gmail.com", new VaultStore(_dir).Load("pw").Entries[0].Username);
         }
 
         [Fact]
@@ -138,6 +145,17 @@ namespace AccountVault.Tests
             Assert.Equal("microsoft", rows[1].Company);
             Assert.Equal("Two#Pass2", rows[1].Password);
             Assert.Empty(SmartImportParser.Parse("   ", null));
+        }
+
+        [Fact]
+        public void SmartImportParserStoresEveryListedLabel()
+        {
+            List<Entry> rows = SmartImportParser.Parse("网站: GitHub\n用户名: dev-one\n密码: pw-1\n登录地址: https://code.example.org/login", new VaultDocument());
+            Assert.Single(rows);
+            Assert.Equal("github", rows[0].Company);
+            Assert.Equal("dev-one", rows[0].Username);
+            Assert.Equal("https://code.example.org/login", rows[0].Url);
+            Assert.True(string.IsNullOrEmpty(rows[0].Address));
         }
 
         [Fact]
