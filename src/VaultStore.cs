@@ -3,9 +3,9 @@
  * WPF theme brushes. Load derives a key from the password and the salt and iteration count stored
  * in the file, decrypts, deserializes the XML, fills missing fields and upgrades documents older
  * than version 2. Load and Save share a cached key, salt, iteration count and password, so a Save
- * with the same password skips key derivation. Save serializes and encrypts first, then copies the old file into
- * backups, writes a temporary file and swaps it in, and writes the hint last. Theme.Load must run
- * before Company or CompanyTint, because only it fills their brush tables.
+ * with the same password skips key derivation. Save serializes and encrypts first, then copies the
+ * old file into backups, writes a temporary file and swaps it in, and writes the hint last.
+ * Theme.Load must run before Company or CompanyTint, because only it fills their brush tables.
  */
 using System;
 using System.Collections.Generic;
@@ -114,7 +114,7 @@ namespace Vault {
                 byte[] salt = VaultCrypto.NewSalt();
                 // A fresh salt with 240000 iterations is used for every new or changed password,
                 // and the cache then holds that key.
-                byte[] key  = VaultCrypto.DeriveKey(password, salt, 240000);
+                byte[] key  = VaultCrypto.DeriveKey(password, salt, VaultCrypto.Iterations);
                 envelope = VaultCrypto.EncryptWithKey(key, salt, VaultCrypto.Iterations, plain);
                 _cachedKey = key; _cachedSalt = salt; _cachedIters = VaultCrypto.Iterations; _cachedPassword = password;
             }
