@@ -22,7 +22,7 @@ namespace Vault {
             // of 35 lines it up with that text.
             Box = new TextBox { Style = Theme.S("Inp"), Height = height, Padding = new Thickness(34, 0, 10, 0), FontSize = 12.5 };
             Children.Add(Box);
-            WpfPath icon = Ui.Icon("M10,3.6 A6.4,6.4 0 1 0 10,16.4 A6.4,6.4 0 1 0 10,3.6 M14.6,14.6 L20.4,20.4", 15, "Muted", 1.6);
+            WpfPath icon = Ui.Icon(Ico.Search, 15, "Muted", 1.6);
             icon.HorizontalAlignment = HorizontalAlignment.Left;
             icon.Margin = new Thickness(12, 0, 0, 0);
             // The icon and hint ignore hit testing so clicks on them fall through to the TextBox
@@ -68,7 +68,7 @@ namespace Vault {
             Children.Add(_plain);
             _eye = new Button {
                 Style = Theme.S("BtnIcon"),
-                Content = Ui.Icon("M2.5,12 C6,6.8 18,6.8 21.5,12 C18,17.2 6,17.2 2.5,12 Z M12,9.4 A2.6,2.6 0 1 0 12,14.6 A2.6,2.6 0 1 0 12,9.4", 15, "Muted", 1.5),
+                Content = Ui.Icon(Ico.Eye, 15, "Muted", 1.5),
                 Width = 28, Height = 28, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0, 0, 7, 0),
                 ToolTip = L.T("show_pw"), Focusable = false
             };
@@ -106,11 +106,11 @@ namespace Vault {
             _sync = true;
             if (_visible) {
                 _plain.Text = cur; _plain.Visibility = Visibility.Visible; _pw.Visibility = Visibility.Collapsed;
-                _eye.Content = Ui.Icon("M3.5,3.5 L20.5,20.5 M9.6,5.4 C10.4,5.2 11.2,5.1 12,5.1 C16,5.1 19.3,7.4 21.2,10.3 M19.6,15.3 C18.4,16.7 16.6,17.9 14.7,18.6 M5.4,7.6 C4,8.8 3,10.3 2.5,12 C4.5,15.3 8,17.1 12,17.1", 15, "Gold", 1.5);
+                _eye.Content = Ui.Icon(Ico.EyeOff, 15, "Gold", 1.5);
                 _eye.ToolTip = L.T("hide_pw");
             } else {
                 _pw.Password = cur; _pw.Visibility = Visibility.Visible; _plain.Visibility = Visibility.Collapsed;
-                _eye.Content = Ui.Icon("M2.5,12 C6,6.8 18,6.8 21.5,12 C18,17.2 6,17.2 2.5,12 Z M12,9.4 A2.6,2.6 0 1 0 12,14.6 A2.6,2.6 0 1 0 12,9.4", 15, "Muted", 1.5);
+                _eye.Content = Ui.Icon(Ico.Eye, 15, "Muted", 1.5);
                 _eye.ToolTip = L.T("show_pw");
             }
             _sync = false;

@@ -63,7 +63,7 @@ namespace Vault
             iconBubble.Background = Theme.B("GoldTint");
             iconBubble.VerticalAlignment = VerticalAlignment.Top;
             iconBubble.Margin = new Thickness(0, 2, 14, 0);
-            iconBubble.Child = Ui.Icon("M12,3.6 A8.4,8.4 0 1 0 12,20.4 A8.4,8.4 0 1 0 12,3.6 M12,11 V16 M12,7.9 V8.1", 19, "Gold", 1.5);
+            iconBubble.Child = Ui.Icon(Ico.Info, 19, "Gold", 1.5);
             grid.Children.Add(iconBubble);
 
             StackPanel content = new StackPanel();
@@ -74,21 +74,21 @@ namespace Vault
             titleBlock.Foreground = Theme.B("Text");
             content.Children.Add(titleBlock);
 
-            TextBlock content2 = new TextBlock();
-            content2.Text = message;
-            content2.FontSize = 12.5;
-            content2.Foreground = Theme.B("Sub");
-            content2.TextWrapping = TextWrapping.Wrap;
-            content2.LineHeight = 21;
-            content2.Margin = new Thickness(0, 8, 0, 0);
-            content.Children.Add(content2);
+            TextBlock messageBlock = new TextBlock();
+            messageBlock.Text = message;
+            messageBlock.FontSize = 12.5;
+            messageBlock.Foreground = Theme.B("Sub");
+            messageBlock.TextWrapping = TextWrapping.Wrap;
+            messageBlock.LineHeight = 21;
+            messageBlock.Margin = new Thickness(0, 8, 0, 0);
+            content.Children.Add(messageBlock);
 
             // A null okText falls back to a built-in Chinese label.
             Button ok = new Button { Style = Theme.S("BtnGhost"), Content = new TextBlock { Text = okText ?? "知道了", FontSize = 13 } };
             ok.HorizontalAlignment = HorizontalAlignment.Right;
             ok.Margin = new Thickness(0, 18, 0, 0);
             ok.Padding = new Thickness(22, 0, 22, 0);
-            ok.Click += (object param0, RoutedEventArgs param1) => Close();
+            ok.Click += (s, e) => Close();
             content.Children.Add(ok);
 
             // Places the text stack in the second column, beside the icon.
@@ -103,7 +103,7 @@ namespace Vault
             };
             // Focus moves to the button once the window has loaded, so keyboard input lands in the
             // dialog at once.
-            Loaded += (object param0, RoutedEventArgs param1) => ok.Focus();
+            Loaded += (s, e) => ok.Focus();
         }
     }
     #endregion
