@@ -17,7 +17,7 @@ namespace Vault
 {
     public class App : Application
     {
-        public static App A { get; private set; }
+        public static App Instance { get; private set; }
         /// <summary>The switches that Program.Main parsed; it sets them before the app runs.</summary>
         public static BootOptions Options;
         public VaultDocument Doc;
@@ -30,7 +30,7 @@ namespace Vault
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            A = this;
+            Instance = this;
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
             L.Set(BootOptions.LoadSavedLanguage());
             Theme.Load();

@@ -198,7 +198,7 @@ namespace Vault
         {
             // App and document come from App statics first, because the settings read on the next
             // lines decide the theme and masking before any control is built.
-            _app = App.A;
+            _app = App.Instance;
             _doc = _app.Doc;
             // Masking stays on (full details hidden) when the document or its settings are
             // missing.

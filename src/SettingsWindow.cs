@@ -34,7 +34,7 @@ namespace Vault
         void Build()
         {
             Settings st = _doc.Settings;
-            VaultStore store = App.A.Store;
+            VaultStore store = App.Instance.Store;
             var body = new StackPanel();
 
             body.Children.Add(Section(L.T("sec_security")));
@@ -67,7 +67,7 @@ namespace Vault
                     : pw.Password != again.Password ? "ul_err_mismatch" : null;
                 ShowError(pwError, error == null ? null : L.T(error));
                 if (error != null) return;
-                App.A.MasterPassword = pw.Password;
+                App.Instance.MasterPassword = pw.Password;
                 pw.Password = "";
                 again.Password = "";
                 Saved();
@@ -81,7 +81,7 @@ namespace Vault
             {
                 Close();
                 // After the dialog has returned to the main window, which Lock then closes.
-                Dispatcher.BeginInvoke(new Action(App.A.Lock));
+                Dispatcher.BeginInvoke(new Action(App.Instance.Lock));
             })));
             body.Children.Add(Note(L.T("set_session_desc")));
 
@@ -104,8 +104,8 @@ namespace Vault
             body.Children.Add(new TextBox { Text = store.Dir, IsReadOnly = true, Style = Theme.S("Inp"), Height = 40, FontSize = 13 });
             body.Children.Add(Row(
                 SmallButton(L.T("change_loc"), ChangeLocation),
-                SmallButton(L.T("open_dir"), () => OpenFolder(App.A.Store.Dir)),
-                SmallButton(L.T("open_bak"), () => OpenFolder(App.A.Store.BackupDir))));
+                SmallButton(L.T("open_dir"), () => OpenFolder(App.Instance.Store.Dir)),
+                SmallButton(L.T("open_bak"), () => OpenFolder(App.Instance.Store.BackupDir))));
             body.Children.Add(Row(
                 SmallButton(L.T("exp_bak"), ExportBackup),
                 SmallButton(L.T("exp_csv"), ExportCsv),
@@ -147,7 +147,7 @@ namespace Vault
 
         void Saved()
         {
-            App.A.SaveQuiet();
+            App.Instance.SaveQuiet();
             Status(L.T("saved_instant"), false);
         }
 
@@ -169,7 +169,7 @@ namespace Vault
         /// </summary>
         void ChangeLocation()
         {
-            VaultStore old = App.A.Store;
+            VaultStore old = App.Instance.Store;
             var dlg = new Forms.FolderBrowserDialog { SelectedPath = old.Dir };
             if (dlg.ShowDialog() != Forms.DialogResult.OK) return;
             string dir = Path.GetFullPath(dlg.SelectedPath);
@@ -179,9 +179,9 @@ namespace Vault
                 var store = new VaultStore(dir);
                 Directory.CreateDirectory(store.BackupDir);
                 foreach (FileInfo f in old.ListBackups()) f.CopyTo(Path.Combine(store.BackupDir, f.Name), true);
-                store.Save(_doc, App.A.MasterPassword);
+                store.Save(_doc, App.Instance.MasterPassword);
                 BootOptions.SaveDataDir(dir);
-                App.A.Store = store;
+                App.Instance.Store = store;
                 File.Delete(old.VaultPath);
                 File.Delete(old.MetaPath);
                 if (Directory.Exists(old.BackupDir)) Directory.Delete(old.BackupDir, true);
@@ -196,8 +196,8 @@ namespace Vault
             if (dlg.ShowDialog(this) != true) return;
             try
             {
-                App.A.SaveQuiet();
-                File.Copy(App.A.Store.VaultPath, dlg.FileName, true);
+                App.Instance.SaveQuiet();
+                File.Copy(App.Instance.Store.VaultPath, dlg.FileName, true);
                 Status(dlg.FileName, false);
             }
             catch (Exception ex) { Status(ex.Message, true); }
@@ -222,7 +222,7 @@ namespace Vault
             try
             {
                 _doc.Entries.AddRange(Csv.Import(File.ReadAllText(dlg.FileName)));
-                App.A.SaveQuiet();
+                App.Instance.SaveQuiet();
                 Build();
             }
             catch (Exception ex) { Status(ex.Message, true); }
