@@ -127,12 +127,12 @@ namespace Vault {
                         // the hotspot below.
                         using (System.Drawing.SolidBrush b = new System.Drawing.SolidBrush(accent)) g.FillEllipse(b, 14.3f, 14.3f, 3.4f, 3.4f);
                         // 以 PNG 图像数据写成 .cur（热点居中）
-                        byte[] dibData;
+                        byte[] pngData;
                         using (System.IO.MemoryStream png = new System.IO.MemoryStream()) {
                             // PNG encoding keeps the alpha channel; its bytes become the cursor
                             // image in place of a bitmap with masks.
                             bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
-                            dibData = png.ToArray();
+                            pngData = png.ToArray();
                         }
                         using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
                         using (BinaryWriter bw = new BinaryWriter(ms)) {
@@ -147,8 +147,8 @@ namespace Vault {
                             bw.Write((ushort)16); bw.Write((ushort)16);
                             // Image byte count and offset; 22 is the 6-byte header plus the single
                             // 16-byte entry, so the PNG follows immediately.
-                            bw.Write((uint)dibData.Length); bw.Write((uint)22);
-                            bw.Write(dibData);
+                            bw.Write((uint)pngData.Length); bw.Write((uint)22);
+                            bw.Write(pngData);
                             // Rewinding lets the Cursor constructor read from the first header
                             // byte.
                             bw.Flush(); ms.Position = 0;
