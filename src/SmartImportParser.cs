@@ -619,12 +619,12 @@ namespace Vault
             else if (clean.Count >= 2)
             {
                 // 启发式: 如果第 1 段长得像公司/平台名(短英文/含品牌), 把它当 company_hint
-                bool isAlphaShort = Companies.InferFromText(clean[0]) != "other"
+                bool firstIsProviderHint = Companies.InferFromText(clean[0]) != "other"
                                     || (ContainsCjk(clean[0]) && !ContainsCjk(clean[1]));
                 // With three or more tokens, the first is taken as a provider hint when it names a
                 // provider, or when it has CJK and the second does not. "工作 | user1 | pw" uses
                 // "工作" as the hint.
-                if (clean.Count >= 3 && isAlphaShort)
+                if (clean.Count >= 3 && firstIsProviderHint)
                 {
                     // "Twitter | x@y | Pass..." → 第 1 段作 company_hint
                     inferHint = clean[0];
@@ -632,9 +632,9 @@ namespace Vault
                     e.Password = clean[2];
                     if (clean.Count > 3)
                     {
-                        var n3 = new List<string>();
-                        for (int i = 3; i < clean.Count; i++) { inferHint += " " + clean[i]; n3.Add(clean[i]); }
-                        e.Notes = string.Join(" · ", n3.ToArray());
+                        var noteParts = new List<string>();
+                        for (int i = 3; i < clean.Count; i++) { inferHint += " " + clean[i]; noteParts.Add(clean[i]); }
+                        e.Notes = string.Join(" · ", noteParts.ToArray());
                     }
                 }
                 else
@@ -645,9 +645,9 @@ namespace Vault
                     e.Password = clean[1];
                     if (clean.Count > 2)
                     {
-                        var n3 = new List<string>();
-                        for (int i = 2; i < clean.Count; i++) { inferHint += " " + clean[i]; n3.Add(clean[i]); }
-                        e.Notes = string.Join(" · ", n3.ToArray());
+                        var noteParts = new List<string>();
+                        for (int i = 2; i < clean.Count; i++) { inferHint += " " + clean[i]; noteParts.Add(clean[i]); }
+                        e.Notes = string.Join(" · ", noteParts.ToArray());
                     }
                 }
             }
