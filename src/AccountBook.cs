@@ -192,8 +192,7 @@ namespace Vault
             primary = InferFromText(contextText);
             if (primary != Other) return primary;
             // The account is the last resort, and its result is returned as is, Other included.
-            primary = InferFromText(account);
-            return primary;
+            return InferFromText(account);
         }
 
         // 短词按整词匹配,避免误命中更长的单词。
@@ -321,10 +320,10 @@ namespace Vault
                 return Apple;
             // ---- Microsoft / QQ / Google ----
             if (t.IndexOf("outlook", StringComparison.Ordinal) >= 0 || t.IndexOf("hotmail", StringComparison.Ordinal) >= 0
-                || t.IndexOf("live.com", StringComparison.Ordinal) >= 0 || t.IndexOf(Companies.Microsoft, StringComparison.Ordinal) >= 0
+                || t.IndexOf("live.com", StringComparison.Ordinal) >= 0 || t.IndexOf(Microsoft, StringComparison.Ordinal) >= 0
                 || t.IndexOf("微软", StringComparison.Ordinal) >= 0 || t.IndexOf("xbox", StringComparison.Ordinal) >= 0
                 || HasWord(t, "msn"))
-                return Companies.Microsoft;
+                return Microsoft;
             // Checked after the Microsoft terms and before Google. A bare qq needs boundaries, so
             // a digits-only account containing no qq text falls through to Other.
             if (t.IndexOf("qq.com", StringComparison.Ordinal) >= 0 || t.IndexOf("qq邮箱", StringComparison.Ordinal) >= 0
