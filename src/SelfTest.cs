@@ -118,12 +118,12 @@ namespace Vault
                 // 6) 密码生成 + 强度
                 var gen = PasswordTools.Generate(24, true, true, true, true, false);
                 ok("生成密码长度", gen.Length == 24, gen);
-                bool hL = false, hU = false, hD = false, hS = false;
+                bool hasLower = false, hasUpper = false, hasDigit = false, hasSymbol = false;
                 foreach (char c in gen)
                 {
-                    if (char.IsLower(c)) hL = true; else if (char.IsUpper(c)) hU = true; else if (char.IsDigit(c)) hD = true; else hS = true;
+                    if (char.IsLower(c)) hasLower = true; else if (char.IsUpper(c)) hasUpper = true; else if (char.IsDigit(c)) hasDigit = true; else hasSymbol = true;
                 }
-                ok("生成密码包含全部字符类", hL && hU && hD && hS, gen);
+                ok("生成密码包含全部字符类", hasLower && hasUpper && hasDigit && hasSymbol, gen);
                 var genAmb = PasswordTools.Generate(32, true, true, true, true, true);
                 bool noAmb = true;
                 foreach (char c in genAmb) if ("lI1O0o".IndexOf(c) >= 0) noAmb = false;
