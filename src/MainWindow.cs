@@ -412,7 +412,7 @@ namespace Vault
             brand.Children.Add(mark);
             brand.Children.Add(new TextBlock { Text = L.T("app"), FontSize = 13, FontWeight = FontWeights.SemiBold,
                 Foreground = Theme.B("Text"), VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(9, 0, 0, 0) });
-            var vs = new Border
+            var versionBadge = new Border
             {
                 Background = Theme.B("Card2"),
                 BorderBrush = Theme.B("Line"),
@@ -423,7 +423,7 @@ namespace Vault
                 VerticalAlignment = VerticalAlignment.Center,
                 Child = new TextBlock { Text = "v2.12.0", FontSize = 10.5, FontWeight = FontWeights.Medium, Foreground = Theme.B("Muted") }
             };
-            brand.Children.Add(vs);
+            brand.Children.Add(versionBadge);
             grid.Children.Add(brand);
             // MakeDraggable is applied to the whole title grid, including the empty middle column.
             MakeDraggable(grid);
@@ -508,8 +508,7 @@ namespace Vault
                     _app.SaveQuiet();
                 }
                 UpdateEmailToggleVisual();
-                var entries = VisibleEntries();
-                BuildList(entries);
+                BuildList(VisibleEntries());
                 BuildDetail();
                 Toast(_showFullEmail ? "已显示完整信息" : "已隐藏昵称、邮箱、电话与住址",
                     _showFullEmail ? GlyphEye : GlyphEyeOff);
@@ -1110,8 +1109,8 @@ namespace Vault
                 _headerTitle.Text = L.T("all_acc");
                 // With at least one provider in use the subtitle shows entries and providers.
                 // Otherwise it shows only the entry count.
-                int cc = _doc.CompanyCount;
-                _headerSub.Text = cc > 0 ? L.T("total_sub", _doc.Entries.Count, cc) : L.T("count_acc", _doc.Entries.Count);
+                int companyCount = _doc.CompanyCount;
+                _headerSub.Text = companyCount > 0 ? L.T("total_sub", _doc.Entries.Count, companyCount) : L.T("count_acc", _doc.Entries.Count);
             }
             else if (_filter.Kind == FilterKind.Keys)
             {
@@ -1980,11 +1979,11 @@ namespace Vault
             // Clicking the large avatar opens the same editor as the Edit button.
             avWrap.MouseLeftButtonUp += (s, ev) => EditEntry(e);
             head.Children.Add(avWrap);
-            var ht = new StackPanel { Margin = new Thickness(14, 0, 0, 0), VerticalAlignment = VerticalAlignment.Center };
-            ht.Children.Add(new TextBlock { Text = PrimaryDisplayName(e), FontSize = 18, FontWeight = FontWeights.Bold,
+            var headText = new StackPanel { Margin = new Thickness(14, 0, 0, 0), VerticalAlignment = VerticalAlignment.Center };
+            headText.Children.Add(new TextBlock { Text = PrimaryDisplayName(e), FontSize = 18, FontWeight = FontWeights.Bold,
                 Foreground = Theme.B("Text"), MaxWidth = 230, TextTrimming = TextTrimming.CharacterEllipsis });
-            ht.Children.Add(new TextBlock { Text = info.Key == "other" ? L.T("other") : info.Name, FontSize = 13, Foreground = Theme.B("Muted"), Margin = new Thickness(0, 2, 0, 0) });
-            head.Children.Add(ht);
+            headText.Children.Add(new TextBlock { Text = info.Key == "other" ? L.T("other") : info.Name, FontSize = 13, Foreground = Theme.B("Muted"), Margin = new Thickness(0, 2, 0, 0) });
+            head.Children.Add(headText);
             _detailHost.Children.Add(head);
 
             // iOS设置风信息分组：账号 / 密码 / 访问地址
@@ -2132,14 +2131,14 @@ namespace Vault
                 infoRows.Add(IosFieldRow(L.T("notes"), e.Notes.Trim(), Theme.B("Sub"), true, null));
             if (!string.IsNullOrWhiteSpace(e.Tags))
             {
-                var tp = new WrapPanel { Margin = new Thickness(0, 2, 0, 0) };
+                var tagPanel = new WrapPanel { Margin = new Thickness(0, 2, 0, 0) };
                 // Tags are split on ASCII comma, full-width comma and space, with empty pieces
                 // dropped. Example: "work, vpn" gives two chips.
                 foreach (string tg in e.Tags.Split(new[] { ',', '，', ' ' }, StringSplitOptions.RemoveEmptyEntries))
-                    tp.Children.Add(new Border { Background = Theme.B("Card2"), CornerRadius = new CornerRadius(6),
+                    tagPanel.Children.Add(new Border { Background = Theme.B("Card2"), CornerRadius = new CornerRadius(6),
                         Padding = new Thickness(8, 2, 8, 2), Margin = new Thickness(0, 0, 6, 4),
                         Child = new TextBlock { Text = tg.Trim(), FontSize = 11.5, Foreground = Theme.B("Sub") } });
-                infoRows.Add(IosCustomRow(L.T("tags"), tp, null));
+                infoRows.Add(IosCustomRow(L.T("tags"), tagPanel, null));
             }
             // The info group is added only when at least one row exists, so an entry without extra
             // details shows no empty box.
