@@ -54,7 +54,6 @@ namespace Vault
                     return 1;
                 }
             }
-            return 0;
         }
     }
 }
